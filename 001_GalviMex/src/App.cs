@@ -1,6 +1,4 @@
 using System;
-using PushNotification.Plugin;
-using PushNotification.Plugin.Abstractions;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using GalviMex.Pages;

@@ -5,15 +5,15 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Net;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
-using Android.Widget;
 using XLabs.Forms;
 using Xamarin.Forms;
 using XLabs;
 using GalviMex.Controls;
-using XLabs.Platform.Mvvm;
 using XLabs.Forms.Controls;
+
+[assembly: Dependency(typeof(GalviMex.Droid.BaseUrl_Droid))]
+[assembly: Dependency(typeof(GalviMex.Droid.TPService_Droid))]
 
 namespace GalviMex.Droid
 {
@@ -87,6 +87,19 @@ namespace GalviMex.Droid
 		{
 			// Page assets are loaded from the package's assets folder.
 			return "file:///android_asset/";
+		}
+	}
+
+	public class TPService_Droid:ITPService
+	{
+		public void SoftKeyboardPan ()
+		{
+			Forms.Context.Window.SetSoftInputMode (SoftInput.AdjustPan);
+		}
+
+		public void SoftKeyboardResize ()
+		{
+			Forms.Context.Window.SetSoftInputMode (SoftInput.AdjustResize);
 		}
 	}
 }

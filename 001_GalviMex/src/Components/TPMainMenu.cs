@@ -182,15 +182,15 @@ namespace GalviMex.Components
 			ShowMenuActivityIndicator();
 			
 			// Disposes the current instance so Current gives a fresh state instead of a stale one.
-			Connectivity.Plugin.CrossConnectivity.Dispose();
+			Plugin.Connectivity.CrossConnectivity.Dispose();
 							
-			isNetworkUp = Connectivity.Plugin.CrossConnectivity.Current.IsConnected;
+			isNetworkUp = Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
 			if( !isNetworkUp ){
 				TPHybridWebView.DisplayNetworkError();
 				return false;	
 			}
 										
-			isNetworkUp = await Connectivity.Plugin.CrossConnectivity.Current.IsRemoteReachable( MenuWebView.Uri.Host , 80, 10000);
+			isNetworkUp = await Plugin.Connectivity.CrossConnectivity.Current.IsRemoteReachable( MenuWebView.Uri.Host , 80, 10000);
 			
 			if( !isNetworkUp ){
 				TPHybridWebView.DisplayNetworkError();

@@ -4,7 +4,7 @@ using XLabs.Serialization.JsonNET;
 using GalviMex;
 using XLabs.Serialization;
 using Newtonsoft.Json;
-using Connectivity.Plugin;
+using Plugin.Connectivity;
 
 namespace GalviMex.Pages
 {

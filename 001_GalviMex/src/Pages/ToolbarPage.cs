@@ -12,7 +12,7 @@ namespace GalviMex.Pages
 	/// </summary>
 	public class ToolbarPage : TPContentPage
 	{
-		public ToolbarPage (string loadUrl, string pageTitle = "")
+		public ToolbarPage (string productUrl, string pageTitle = "")
 		{
 			var serializer = new JsonSerializer();
 
@@ -21,7 +21,7 @@ namespace GalviMex.Pages
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand, 
 				BackgroundColor = Color.Black, 
-				Uri = TPCommons.GetLocalWebViewURL(loadUrl)
+				Uri = TPCommons.GetLocalWebViewURL(productUrl)
 			};
 
 			App.ToolbarWebView.RegisterCallback ("LoadUrl", LoadUrl);

@@ -1,0 +1,33 @@
+// Stand-in for XLabs' Android part (XLabs.Forms on Android): the activity that loads a Forms application,
+// and the renderer base that gives a HybridWebView its Android web view.
+using Xamarin.Forms;
+
+namespace XLabs.Forms
+{
+	public class XFormsApplicationDroid : Android.App.Activity
+	{
+		internal Application FormsApplication;
+
+		public void LoadApplication(Application application)
+		{
+			FormsApplication = application;
+		}
+	}
+}
+
+namespace XLabs.Forms.Controls
+{
+	public class HybridWebViewRenderer
+	{
+		public Android.Webkit.WebView Control { get; } = new Android.Webkit.WebView();
+
+		protected virtual void OnElementChanged(HybridWebView element)
+		{
+		}
+
+		internal void SetElement(HybridWebView element)
+		{
+			OnElementChanged(element);
+		}
+	}
+}
