@@ -21,8 +21,8 @@ namespace GalviMex
 			var page = new TPNavigationPage (new WelcomePage ());
 			TPMainActivityIndicator = new TPActivityIndicator ();
 			MainPage = page;
-			// Captured once from the first MainPage. Replacing MainPage later would not update
-			// this value.
+			// Captured from the first MainPage; TPHybridWebView.DisplayNetworkError points it at the
+			// page that replaces it.
 			Navigation = MainPage.Navigation;
 		}
 

@@ -73,6 +73,7 @@ namespace GalviMex.Components
 			// timer or async callbacks.
 			Device.BeginInvokeOnMainThread (() => {
 				Application.Current.MainPage = new TPNavigationPage(new Pages.WelcomePage ());	
+				App.Navigation = Application.Current.MainPage.Navigation;
 				App.AppWebViewNotLoaded = null;
 				App.CurrentPage.DisplayAlert ("No/Very Slow Internet Connection", "Please check your internet connection and try again", "OK");
 			});

@@ -180,6 +180,8 @@ namespace GalviMex.Components
 		protected async Task<bool> CheckNetwork(){
 			bool isNetworkUp = true;
 			ShowMenuActivityIndicator();
+			// Cleared before the first await, so only this page's LoadFinished sets it again.
+			App.MenuWebViewLoaded = false;
 			
 			// Disposes the current instance so Current gives a fresh state instead of a stale one.
 			Plugin.Connectivity.CrossConnectivity.Dispose();

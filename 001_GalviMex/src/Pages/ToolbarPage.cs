@@ -52,9 +52,9 @@ namespace GalviMex.Pages
 					App.ToolbarWebView.Uri = TPCommons.GetLocalWebViewURL(url);
 					if(TPCommons.isPocketDirectoryMap(url)) {
 						bool pageLoaded = false;
-						// Assignment replaces any earlier handler, and the flag makes only the
-						// first finished load hide the indicator.
-						App.ToolbarWebView.LoadFinished = (object e, EventArgs n) => {
+						// Added beside the web view's own handlers; the flag makes only the first
+						// finished load hide the indicator.
+						App.ToolbarWebView.LoadFinished += (object e, EventArgs n) => {
 							if(!pageLoaded)
 							{
 								pageLoaded = true;
@@ -95,9 +95,28 @@ namespace GalviMex.Pages
 			});
 		}
 
+		TPHelpPopup HelpPopup { get; set; }
+
 		public void ShowHelp(string helpId)
 		{
 			var helpShown = TPCommons.CheckIfHelpShown(helpId);
+			if (helpShown)
+				return;
+			Device.BeginInvokeOnMainThread(() => {
+				// One popup per page, reused for a later help id.
+				if (HelpPopup == null) {
+					HelpPopup = new TPHelpPopup(helpId);
+					BaseLayout.Children.Add(
+						HelpPopup,
+						Constraint.Constant(0),
+						Constraint.Constant(0),
+						Constraint.RelativeToParent(parent => parent.Width),
+						Constraint.RelativeToParent(parent => parent.Height)
+					);
+				} else {
+					HelpPopup.UpdateHelp(helpId);
+				}
+			});
 		}
 	}
 }
