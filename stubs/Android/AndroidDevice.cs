@@ -232,11 +232,13 @@ namespace AndroidHost
 			}
 		}
 
-		// Gives each web view that came on screen its renderer and loads its page.
+		// Shows the top page, which lets it show alerts, and gives each web view that came on screen
+		// its renderer and loads its page.
 		bool ShowWebViews()
 		{
 			if (Activity == null || ((XFormsApplicationDroid)Activity).FormsApplication == null)
 				return false;
+			((IVisualElementController)Top).IsPlatformEnabled = true;
 			var shown = false;
 			foreach (var view in Visible(Top).OfType<HybridWebView>().Where(v => !webPages.ContainsKey(v)).ToList())
 			{
