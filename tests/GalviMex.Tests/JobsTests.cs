@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.Views;
 using GalviMex.Components;
 using GalviMex.Pages;
@@ -104,11 +105,12 @@ namespace GalviMex.Tests
 			device.PageCalls("ProductsAccordion.html", "LoadUrl", "https://www.insurer.example/claims/");
 			Assert.Contains("web view: https://www.insurer.example/claims/ (loading)", device.Screen());
 
-			// A map page hides the indicator when it loads, and the web view still tells it the platform.
+			// A map page hides the indicator when it loads, and the web view still tells it the platform,
+			// as it told the products page before the remote page.
 			device.PageCalls("claims/", "ShowActivityIndicator");
 			device.PageCalls("claims/", "LoadUrl", "PocketDirectory-Centre.html");
 			var map = device.Web("PocketDirectory-Centre.html");
-			Assert.Equal("TPMApp.detectPlatform(\"ANDROID\")", map.Scripts[^3]);
+			Assert.Equal(2, map.Scripts.Count(script => script == "TPMApp.detectPlatform(\"ANDROID\")"));
 			Assert.False(App.TPMainActivityIndicator.IsVisible);
 
 			device.PageCalls("PocketDirectory-Centre.html", "EngageSession", Session);
