@@ -236,8 +236,6 @@ namespace AndroidHost
 		// its renderer and loads its page.
 		bool ShowWebViews()
 		{
-			if (Activity == null || ((XFormsApplicationDroid)Activity).FormsApplication == null)
-				return false;
 			((IVisualElementController)Top).IsPlatformEnabled = true;
 			var shown = false;
 			foreach (var view in Visible(Top).OfType<HybridWebView>().Where(v => !webPages.ContainsKey(v)).ToList())
