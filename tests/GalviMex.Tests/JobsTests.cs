@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Android.Views;
+using AndroidHost;
 using GalviMex.Components;
 using GalviMex.Pages;
 using Geolocator.Plugin;
@@ -212,8 +213,7 @@ namespace GalviMex.Tests
 			var device = TestDevice.LaunchProducts();
 			device.PageCalls("ProductsAccordion.html", "ToggleMenu");
 			device.PageCalls("MainMenu.html", "LoadUrlInMainMenu", "http://nohost.invalid/menu");
-			Assert.IsType<WelcomePage>(device.Top);
-			Assert.Equal(NetworkAlert, device.Alert);
+			AssertOnWelcomeWithAlert(device);
 
 			// Navigation goes on from the new welcome screen.
 			device.PageCalls("WelcomeCarousel.html", "GoToLogin");
@@ -227,12 +227,7 @@ namespace GalviMex.Tests
 			var device = TestDevice.LaunchProducts();
 			device.PageCalls("ProductsAccordion.html", "ToggleMenu");
 			device.PageCalls("MainMenu.html", "LoadUrlInMainMenu", "http://localhost/menu");
-			device.Advance(TimeSpan.FromSeconds(44));
-			Assert.IsType<ToolbarPage>(device.Top);
-
-			device.Advance(TimeSpan.FromSeconds(1));
-			Assert.IsType<WelcomePage>(device.Top);
-			Assert.Equal(NetworkAlert, device.Alert);
+			AssertNetworkErrorAfter(device, 45);
 		}
 
 		[Fact]
@@ -240,18 +235,12 @@ namespace GalviMex.Tests
 		{
 			var device = TestDevice.LaunchProducts(Device.iOS);
 			device.PageCalls("ProductsAccordion.html", "LoadUrl", "http://nohost.invalid/claims");
-			Assert.IsType<WelcomePage>(device.Top);
-			Assert.Equal(NetworkAlert, device.Alert);
+			AssertOnWelcomeWithAlert(device);
 
 			using var listener = TestDevice.Listen();
 			device = TestDevice.LaunchProducts(Device.iOS);
 			device.PageCalls("ProductsAccordion.html", "LoadUrl", "http://localhost/claims");
-			device.Advance(TimeSpan.FromSeconds(239));
-			Assert.IsType<ToolbarPage>(device.Top);
-
-			device.Advance(TimeSpan.FromSeconds(1));
-			Assert.IsType<WelcomePage>(device.Top);
-			Assert.Equal(NetworkAlert, device.Alert);
+			AssertNetworkErrorAfter(device, 240);
 		}
 
 		[Fact]
@@ -262,6 +251,21 @@ namespace GalviMex.Tests
 			device.PageCalls("ProductsAccordion.html", "LoadUrl", "PocketDirectory.html");
 			device.Advance(TimeSpan.FromSeconds(1));
 			Assert.Equal("TPMApp.iOSShowPlaces(\"19.5|-99.25\")", device.Web("PocketDirectory.html").Scripts[^1]);
+		}
+
+		// Still on the products page a second before the check fires, then back on the welcome screen.
+		static void AssertNetworkErrorAfter(AndroidDevice device, int seconds)
+		{
+			device.Advance(TimeSpan.FromSeconds(seconds - 1));
+			Assert.IsType<ToolbarPage>(device.Top);
+			device.Advance(TimeSpan.FromSeconds(1));
+			AssertOnWelcomeWithAlert(device);
+		}
+
+		static void AssertOnWelcomeWithAlert(AndroidDevice device)
+		{
+			Assert.IsType<WelcomePage>(device.Top);
+			Assert.Equal(NetworkAlert, device.Alert);
 		}
 	}
 }
