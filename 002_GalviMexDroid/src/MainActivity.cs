@@ -94,12 +94,12 @@ namespace GalviMex.Droid
 	{
 		public void SoftKeyboardPan ()
 		{
-			Forms.Context.Window.SetSoftInputMode (SoftInput.AdjustPan);
+			((Activity)Forms.Context).Window.SetSoftInputMode (SoftInput.AdjustPan);
 		}
 
 		public void SoftKeyboardResize ()
 		{
-			Forms.Context.Window.SetSoftInputMode (SoftInput.AdjustResize);
+			((Activity)Forms.Context).Window.SetSoftInputMode (SoftInput.AdjustResize);
 		}
 	}
 }

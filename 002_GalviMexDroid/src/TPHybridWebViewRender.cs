@@ -1,8 +1,10 @@
+using Android.App;
 using Android.Content;
 using Android.Webkit;
 using GalviMex.Components;
 using GalviMex.Controls;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using XLabs.Forms.Controls;
 
 [assembly: ExportRenderer(typeof(TPHybridWebView), typeof(TPHybridWebViewRender))]
@@ -23,9 +25,9 @@ namespace GalviMex.Controls
 		// Before Android 5
 		public static IValueCallback mUploadMessage;
 
-		protected override void OnElementChanged (HybridWebView element)
+		protected override void OnElementChanged (ElementChangedEventArgs<HybridWebView> e)
 		{
-			base.OnElementChanged (element);
+			base.OnElementChanged (e);
 			Control.SetWebChromeClient (new TPWebChromeClient ());
 		}
 
@@ -33,7 +35,7 @@ namespace GalviMex.Controls
 		{
 			var intent = new Intent (Intent.ActionGetContent);
 			intent.SetType ("*/*");
-			Forms.Context.StartActivityForResult (Intent.CreateChooser (intent, "File Chooser"), FILECHOOSER_RESULTCODE);
+			((Activity)Forms.Context).StartActivityForResult (Intent.CreateChooser (intent, "File Chooser"), FILECHOOSER_RESULTCODE);
 		}
 
 		class TPWebChromeClient : WebChromeClient
@@ -45,6 +47,7 @@ namespace GalviMex.Controls
 				return true;
 			}
 
+			[Java.Interop.Export]
 			public void openFileChooser (IValueCallback uploadMsg, string acceptType, string capture)
 			{
 				mUploadMessage = uploadMsg;

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android (Android.*, Java.Lang): Android is a device here and is not rebuilt.
+// Stand-in for Xamarin.Android (Android.*, Java.Lang, Java.Interop): Android is a device here and is not rebuilt.
 // These are only the members that the Android head calls; AndroidDevice runs them.
 using System;
 
@@ -27,6 +27,15 @@ namespace Java.Lang
 		{
 			return items == null ? base.ToString() : string.Join(",", (object[])items);
 		}
+	}
+}
+
+namespace Java.Interop
+{
+	// Exposes a method to Java, where the base class doesn't declare it.
+	[AttributeUsage(AttributeTargets.Method)]
+	public class ExportAttribute : Attribute
+	{
 	}
 }
 
@@ -107,6 +116,10 @@ namespace Android.Content.PM
 
 namespace Android.Content
 {
+	public class Context
+	{
+	}
+
 	public class Intent
 	{
 		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
@@ -162,7 +175,7 @@ namespace Android.App
 		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
 	}
 
-	public class Activity
+	public class Activity : Android.Content.Context
 	{
 		public Android.Views.Window Window { get; } = new Android.Views.Window();
 

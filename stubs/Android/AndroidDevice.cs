@@ -118,7 +118,7 @@ namespace AndroidHost
 
 		/// <summary>
 		/// The user taps a file input on the page: Android 5 and later ask the chrome client's
-		/// OnShowFileChooser, older releases its openFileChooser.
+		/// OnShowFileChooser, older releases its openFileChooser where the app exports it to Java.
 		/// </summary>
 		public void ChooseFile(string page)
 		{
@@ -129,7 +129,11 @@ namespace AndroidHost
 				if (int.Parse(Android.OS.Build.VERSION.Release.Split('.')[0]) >= 5)
 					control.WebChromeClient.OnShowFileChooser(control, callback, null);
 				else
-					control.WebChromeClient.GetType().GetMethod("openFileChooser").Invoke(control.WebChromeClient, new object[] { callback, "*/*", "" });
+				{
+					var method = control.WebChromeClient.GetType().GetMethod("openFileChooser");
+					if (method?.GetCustomAttribute<Java.Interop.ExportAttribute>() != null)
+						method.Invoke(control.WebChromeClient, new object[] { callback, "*/*", "" });
+				}
 			});
 		}
 

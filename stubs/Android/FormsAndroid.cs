@@ -13,7 +13,7 @@ namespace Xamarin.Forms
 {
 	public static class Forms
 	{
-		public static Android.App.Activity Context { get; private set; }
+		public static Android.Content.Context Context { get; private set; }
 
 		public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle)
 		{
@@ -85,5 +85,21 @@ namespace Xamarin.Forms
 			AndroidDevice.Current.StoredProperties = new Dictionary<string, object>(properties);
 			return Task.CompletedTask;
 		}
+	}
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+	public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+	{
+		public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+		{
+			OldElement = oldElement;
+			NewElement = newElement;
+		}
+
+		public TElement OldElement { get; private set; }
+
+		public TElement NewElement { get; private set; }
 	}
 }

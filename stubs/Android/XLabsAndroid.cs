@@ -1,6 +1,7 @@
 // Stand-in for XLabs' Android part (XLabs.Forms on Android): the activity that loads a Forms application,
 // and the renderer base that gives a HybridWebView its Android web view.
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 namespace XLabs.Forms
 {
@@ -21,13 +22,13 @@ namespace XLabs.Forms.Controls
 	{
 		public Android.Webkit.WebView Control { get; } = new Android.Webkit.WebView();
 
-		protected virtual void OnElementChanged(HybridWebView element)
+		protected virtual void OnElementChanged(ElementChangedEventArgs<HybridWebView> e)
 		{
 		}
 
 		internal void SetElement(HybridWebView element)
 		{
-			OnElementChanged(element);
+			OnElementChanged(new ElementChangedEventArgs<HybridWebView>(null, element));
 		}
 	}
 }

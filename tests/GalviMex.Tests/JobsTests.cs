@@ -6,6 +6,7 @@ using GalviMex.Components;
 using GalviMex.Pages;
 using Geolocator.Plugin;
 using Geolocator.Plugin.Abstractions;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xunit;
 
@@ -133,6 +134,7 @@ namespace GalviMex.Tests
 			var menu = device.Web("MainMenu.html");
 			var footer = device.Web("FooterMenu.html");
 			Assert.Equal("TPMApp.togglePushNotification(\"Y\")", menu.Scripts[^1]);
+			Assert.Equal("TPMApp.resizeWindow(" + JsonConvert.SerializeObject(new[] { menu.View.Width, menu.View.Height }) + ")", menu.Scripts[^2]);
 			Assert.Equal("userLoggedOut(\"\")", footer.Scripts[^1]);
 
 			device.PageCalls("MainMenu.html", "TogglePushNotificationState", "BLOCKED");
@@ -156,6 +158,12 @@ namespace GalviMex.Tests
 			Assert.True(device.Web("Help-Products.html").Loaded);
 			device.PageCalls("Help-Products.html", "HideHelp");
 			Assert.DoesNotContain("Help-Products.html", device.Screen());
+
+			// The page's popup is reused, shown again, for another help id.
+			device.PageCalls("ProductsAccordion.html", "ShowHelp", "Claims");
+			var popup = (TPHelpPopup)device.Web("Help-Claims.html").View.Parent;
+			Assert.True(popup.IsVisible);
+			Assert.Equal(0.7, popup.Opacity);
 
 			device.Restart();
 			device.Tap("BROWSE AS A GUEST");

@@ -119,6 +119,7 @@ namespace GalviMex.Components
 				this.HelpId = helpId;
 				this.HelpWebView.Uri = TPCommons.GetLocalWebViewURL ("Help-" + this.HelpId + ".html");
 				this.IsVisible = !helpShown;
+				this.Opacity = 0.7;
 			}
 		}
 

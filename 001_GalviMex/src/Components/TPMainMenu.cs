@@ -108,9 +108,9 @@ namespace GalviMex.Components
 			
 			MenuWebView.LoadFinished += delegate{
 				
-				// The single action overload runs the same code on every platform, sending the web
-				// view size in points to the page.
-				Device.OnPlatform(()=>{
+				// As the Default action this runs on every platform, sending the web view size in
+				// points to the page.
+				Device.OnPlatform(Default: ()=>{
 					MenuWebView.CallJsFunction("TPMApp.resizeWindow", new double[] { this.MenuWebView.Width, this.MenuWebView.Height });					
 				});
 				
