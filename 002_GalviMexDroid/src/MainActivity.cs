@@ -42,8 +42,9 @@ namespace GalviMex.Droid
 		protected override void OnActivityResult (int requestCode, Result resultCode, Intent data)
 		{
 			// The Lollipop chooser callback takes an array of URIs, while older versions take a
-			// single value, so the version decides which stored callback is answered.
-			if (Android.OS.Build.VERSION.Release.StartsWith ("5")) {
+			// single value, so the version decides which stored callback is answered: Lollipop (5)
+			// and later take the array.
+			if (int.Parse (Android.OS.Build.VERSION.Release.Split ('.') [0]) >= 5) {
 
 				if (requestCode == TPHybridWebViewRender.FILECHOOSER_RESULTCODE) {
 					if (TPHybridWebViewRender.mFilePathCallback == null) {

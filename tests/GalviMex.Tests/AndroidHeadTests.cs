@@ -31,6 +31,7 @@ namespace GalviMex.Tests
 		[Theory]
 		[InlineData("5.1", Result.Ok, "content://media/picked.jpg")]
 		[InlineData("5.1", Result.Canceled, "null")]
+		[InlineData("6.0", Result.Ok, "content://media/picked.jpg")]
 		[InlineData("4.4", Result.Ok, "content://media/picked.jpg")]
 		[InlineData("4.4", Result.Canceled, "null")]
 		public void FileChooserAnswersThePageThroughTheActivity(string release, Result result, string received)
